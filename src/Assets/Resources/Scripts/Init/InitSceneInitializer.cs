@@ -1,0 +1,29 @@
+using Game;
+using Game.MissionTrackerSystem;
+using UnityEngine;
+using Utils;
+
+namespace Initialization {
+    public class InitSceneInitializer : ImprovedMono {
+        public Camera MainCamera;
+        public SoundSystem SoundSystemPrefab;
+        public MissionTrackerSystem MissionTrackerSystemPrefab;
+
+        protected override void OnAwake() {
+            base.OnAwake();
+
+            if (!PlayerPrefs.GetString("GameVersion").Equals("0.01A")) {
+                PlayerPrefs.DeleteAll();
+                PlayerPrefs.SetString("GameVersion", "0.01A");
+            }
+            
+            var soundSystem = Instantiate(SoundSystemPrefab);
+            soundSystem.Setup(MainCamera.transform.position);
+
+            var missionTrackerSystem = Instantiate(MissionTrackerSystemPrefab);
+            missionTrackerSystem.Setup();
+            
+            SceneHelper.LoadScene("Menu");
+        }
+    }
+}

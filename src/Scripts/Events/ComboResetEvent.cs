@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Events {
+    public class ComboResetEvent {
+        
+    }   
+}

@@ -1,0 +1,9 @@
+namespace Events {
+    public class ShieldDestroyedEvent
+    {
+        public ShieldDestroyedEvent()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Events {
+    public class ShieldDrawnEvent
+    {
+        public ShieldDrawnEvent()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.MissionTrackerSystem.Requirements {
+    public class MissionRequirementBaseConfig : ScriptableObject {
+        public virtual MissionRequirementBase GetClass() {
+            return new MissionRequirementBase();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Events;
+using Utils;
+
+namespace Game.MissionTrackerSystem.Goals
+{
+    public enum MissionGoalType
+    {
+        Points,
+        Health
+    }
+}

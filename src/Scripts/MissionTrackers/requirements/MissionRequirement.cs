@@ -1,0 +1,7 @@
+namespace Game.MissionTrackerSystem.Requirements
+{
+    public enum MissionRequirementType
+    {
+        CompletedMission,
+    }
+}
