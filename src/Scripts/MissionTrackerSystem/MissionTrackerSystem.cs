@@ -84,15 +84,17 @@ namespace Game.MissionTrackerSystem {
 				}
 			}
 
+			_progressDisposable?.Dispose();
+			_progressDisposable = new CompositeDisposable().AddTo(Disposer);
 			this.OnEvent<ScoreGainedEvent>().Subscribe(evt => {
 				Increment(MissionTrackedDataType.Score, evt.Amount);
-			}).AddTo(Disposer);
+			}).AddTo(_progressDisposable);
 			this.OnEvent<TargetDestroyedEvent>().Subscribe(evt => {
 				Increment(MissionTrackedDataType.Target, 1);
-			}).AddTo(Disposer);
+			}).AddTo(_progressDisposable);
 			this.OnEvent<GameOverEvent>().Subscribe(evt => {
 				Increment(MissionTrackedDataType.Death, 1);
-			}).AddTo(Disposer);
+			}).AddTo(_progressDisposable);
 		}
 
 		public List<MissionData> CheckCompletions() {
