@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game;
@@ -26,6 +27,8 @@ namespace Tests {
         public void MissionsPanelListsAvailableMissionsDimmedAndOpensAndCloses() {
             using var game = new Session();
             game.Run("frames 2");
+            var pauses = new List<bool>();
+            using var subscription = Utils.EventBus.OnEvent<Events.GamePauseEvent>().Subscribe(e => pauses.Add(e.Paused));
             Assert.Null(game.Line("MissionTitle"));
 
             var screen = game.Run("click Missions", "show");
@@ -37,6 +40,7 @@ namespace Tests {
             Assert.Null(game.Run("click MissionsClose", "show").Split('\n').FirstOrDefault(l => l.StartsWith("MissionTitle")));
             Assert.NotNull(game.Run("click Missions", "show").Split('\n').FirstOrDefault(l => l.StartsWith("MissionTitle")));
             Assert.Null(game.Run("click Missions", "show").Split('\n').FirstOrDefault(l => l.StartsWith("MissionTitle")));
+            Assert.Equal(new[] { true, false, true, false }, pauses);
         }
 
         [Fact]

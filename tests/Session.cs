@@ -15,6 +15,7 @@ namespace Tests {
         }
 
         public readonly string Folder;
+        public readonly string StartOutput;
 
         public Session(string folder = null, string playerPrefsJson = null) {
             Folder = folder ?? Path.Combine(Path.GetTempPath(), "orb-tests", Guid.NewGuid().ToString("N"));
@@ -25,18 +26,18 @@ namespace Tests {
 
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Folder);
             Engine.Quit();
-            Engine.Start("Init");
+            StartOutput = Capture(() => Engine.Start("Init"));
         }
 
         /// Runs command lines as typed into the example; gives what they printed.
-        public string Run(params string[] lines) {
+        public string Run(params string[] lines) => Capture(() => Array.ForEach(lines, line => Program.Run(line)));
+
+        public static string Capture(Action action) {
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
             try {
-                foreach (var line in lines) {
-                    Program.Run(line);
-                }
+                action();
             } finally {
                 Console.SetOut(console);
             }
@@ -57,8 +58,20 @@ namespace Tests {
             return output + (Line("TutorialClose") != null ? Run("click TutorialClose", "frames 40") : "");
         }
 
+        /// Hits n targets in the running round, waiting for new ones to spawn where none is left.
+        public void BreakTargets(int n) {
+            for (var i = 0; i < n; i++) {
+                while (Run("hit Target").Contains("No contact")) {
+                    Run("frames 30");
+                }
+            }
+        }
+
         public void Dispose() {
             Engine.Quit();
+            if (Directory.Exists(Folder)) {
+                Directory.Delete(Folder, true);
+            }
         }
     }
 }
