@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine {
     public class Camera : Behaviour {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main => Engine.Components<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
@@ -32,15 +31,12 @@ namespace UnityEngine {
         None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezeRotation = 4,
-        FreezePosition = 3,
-        FreezeAll = 7
+        FreezePosition = 3
     }
 
     public class Rigidbody2D : Component {
         public Vector2 velocity;
         public RigidbodyConstraints2D constraints;
-        public float mass = 1;
         private Vector2 _force;
 
         public void AddForce(Vector2 force) {
@@ -48,7 +44,7 @@ namespace UnityEngine {
         }
 
         internal void Step(float deltaTime) {
-            velocity += _force * (deltaTime / mass);
+            velocity += _force * deltaTime;
             _force = Vector2.zero;
         }
     }

@@ -68,7 +68,6 @@ namespace UnityEngine {
             Engine.Place(this, Engine.BuildingScene ?? Engine.ActiveScene);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -132,9 +131,6 @@ namespace UnityEngine {
             get => parent == null ? localPosition : parent.position + localPosition;
             set => localPosition = parent == null ? value : value - parent.position;
         }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent) {
             var worldPosition = position;

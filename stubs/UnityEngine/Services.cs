@@ -11,12 +11,10 @@ namespace UnityEngine {
     public static class Time {
         public const float fixedDeltaTime = 1 / 60f;
         public static float deltaTime => fixedDeltaTime;
-        public static float time { get; private set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance() {
             frameCount++;
-            time += deltaTime;
         }
     }
 
