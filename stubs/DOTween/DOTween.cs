@@ -193,9 +193,13 @@ namespace DG.Tweening {
         public static Sequence Sequence() => new Sequence();
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) {
-            return new Tweener(null, duration, () => {
-                var from = getter();
-                return t => setter(from + (endValue - from) * t);
+            return Float(null, () => getter(), v => setter(v), endValue, duration);
+        }
+
+        internal static Tweener Float(Object target, Func<float> get, Action<float> set, float endValue, float duration) {
+            return new Tweener(target, duration, () => {
+                var from = get();
+                return t => set(from + (endValue - from) * t);
             });
         }
 
@@ -256,13 +260,6 @@ namespace DG.Tweening {
     }
 
     public static class ShortcutExtensions {
-        private static Tweener Float(Object target, Func<float> get, Action<float> set, float endValue, float duration) {
-            return new Tweener(target, duration, () => {
-                var from = get();
-                return t => set(from + (endValue - from) * t);
-            });
-        }
-
         private static Tweener Vector(Object target, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, float duration) {
             return new Tweener(target, duration, () => {
                 var from = get();
@@ -276,19 +273,19 @@ namespace DG.Tweening {
         }
 
         public static Tweener DOFade(this AudioSource target, float endValue, float duration) =>
-            Float(target, () => target.volume, v => target.volume = v, endValue, duration);
+            DOTween.Float(target, () => target.volume, v => target.volume = v, endValue, duration);
 
         public static Tweener DOPitch(this AudioSource target, float endValue, float duration) =>
-            Float(target, () => target.pitch, v => target.pitch = v, endValue, duration);
+            DOTween.Float(target, () => target.pitch, v => target.pitch = v, endValue, duration);
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
+            DOTween.Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
-            Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
+            DOTween.Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            Float(target, () => target.alpha, v => target.alpha = v, endValue, duration);
+            DOTween.Float(target, () => target.alpha, v => target.alpha = v, endValue, duration);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
@@ -297,7 +294,7 @@ namespace DG.Tweening {
             target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration) =>
-            Float(target, () => target.localScale.x, v => target.localScale = new Vector3(v, target.localScale.y, target.localScale.z), endValue, duration);
+            DOTween.Float(target, () => target.localScale.x, v => target.localScale = new Vector3(v, target.localScale.y, target.localScale.z), endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration);
