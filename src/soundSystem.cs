@@ -107,9 +107,11 @@ namespace Game {
                 if (fadeIn) {
                     _musicFader?.Kill(false);
                     MusicPlayer.volume = 0;
-                    _musicFader = MusicPlayer.DOFade(MusicVolume.Value, fadeTime).OnComplete(MusicPlayer.UnPause);
+                    _musicFader = MusicPlayer.DOFade(MusicVolume.Value, fadeTime);
+                    MusicPlayer.UnPause();
                 }
                 else {
+                    MusicPlayer.volume = MusicVolume.Value;
                     MusicPlayer.UnPause();
                 }
             }

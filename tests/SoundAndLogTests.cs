@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests {
     public class SoundAndLogTests {
         [Fact]
-        public void MusicFadesInPausesAndResumesWithAFade() {
+        public void MusicFadesInPausesAndResumesWithOrWithoutAFade() {
             using var game = new Session();
             game.Run("frames 150");
             var music = SoundSystem.Instance.MusicPlayer;
@@ -25,7 +25,16 @@ namespace Tests {
             Assert.Equal(0, music.volume);
 
             SoundSystem.Instance.ResumeMusic(true, 1);
+            game.Run("frames 30");
+            Assert.True(music.isPlaying);
+            Assert.InRange(music.volume, 0.2f, 0.9f);
+            game.Run("frames 31");
+            Assert.True(music.isPlaying);
+            Assert.Equal(1, music.volume);
+
+            SoundSystem.Instance.PauseMusic(true, 1);
             game.Run("frames 61");
+            SoundSystem.Instance.ResumeMusic();
             Assert.True(music.isPlaying);
             Assert.Equal(1, music.volume);
         }
