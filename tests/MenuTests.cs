@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Game;
 using Menu;
+using UniRx;
 using UnityEngine;
 using Xunit;
 

@@ -270,17 +270,16 @@ namespace UniRx {
             return true;
         }
     }
-}
 
-// Reached from scripts that subscribe without importing UniRx (Target, TargetSpawner), so these stand outside it.
-public static class DisposableExtensions {
-    public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable {
-        container.Add(disposable);
-        return disposable;
+    public static class DisposableExtensions {
+        public static T AddTo<T>(this T disposable, ICollection<IDisposable> container) where T : IDisposable {
+            container.Add(disposable);
+            return disposable;
+        }
     }
-}
 
-public static class ObservableExtensions {
-    public static IDisposable Subscribe<T>(this UniRx.IObservable<T> source) => source.Subscribe(new UniRx.Observer<T>(_ => { }));
-    public static IDisposable Subscribe<T>(this UniRx.IObservable<T> source, Action<T> onNext) => source.Subscribe(new UniRx.Observer<T>(onNext));
+    public static class ObservableExtensions {
+        public static IDisposable Subscribe<T>(this IObservable<T> source) => source.Subscribe(new Observer<T>(_ => { }));
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new Observer<T>(onNext));
+    }
 }

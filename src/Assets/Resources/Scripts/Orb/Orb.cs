@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Events;
+using Game;
 using UnityEngine;
 using Utils;
 using Utils.Cameras;

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using Events;
 using Game.Targets.SpawningSystem;
+using UniRx;
 using Utils;
 using UnityEngine;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Events;
+using UniRx;
 using UnityEngine;
 using Utils;
 using Utils.Cameras;
