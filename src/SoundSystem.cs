@@ -44,8 +44,8 @@ namespace Game {
 
             ShieldPlayer.clip = GetClip(ClipIdentifier.ShieldLoop);
 
-            SoundVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat("SoundVolume", 1));
-            MusicVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat("MusicVolume", 1));
+            SoundVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat(GameConstants.SoundVolumeKey, 1));
+            MusicVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat(GameConstants.MusicVolumeKey, 1));
 
             SoundVolume.Subscribe(value => {
                 _shieldFader?.Kill(false);

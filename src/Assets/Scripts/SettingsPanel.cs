@@ -122,14 +122,14 @@ namespace Menu
             
             SoundSystem.Instance.SoundVolume.Subscribe(value =>
             {
-                PlayerPrefs.SetFloat("SoundVolume", value);
+                PlayerPrefs.SetFloat(GameConstants.SoundVolumeKey, value);
                 
                 this.SoundIcon.sprite = SoundSystem.Instance.SoundVolume.Value > 0 ? this.AudioOn : this.AudioOff;
             }).AddTo(this.Disposer);
         
             SoundSystem.Instance.MusicVolume.Subscribe(value =>
             {
-                PlayerPrefs.SetFloat("MusicVolume", value);
+                PlayerPrefs.SetFloat(GameConstants.MusicVolumeKey, value);
                 
                 this.MusicIcon.sprite = SoundSystem.Instance.MusicVolume.Value > 0 ? this.AudioOn : this.AudioOff;
             }).AddTo(this.Disposer);
@@ -145,8 +145,8 @@ namespace Menu
             PlayerPrefs.DeleteAll();
             SaveData.Delete("MissionProgress");
             
-            SoundSystem.Instance.SoundVolume.SetValueAndForceNotify(PlayerPrefs.GetFloat("SoundVolume", 1));
-            SoundSystem.Instance.MusicVolume.SetValueAndForceNotify(PlayerPrefs.GetFloat("MusicVolume", 0.5f));
+            SoundSystem.Instance.SoundVolume.SetValueAndForceNotify(PlayerPrefs.GetFloat(GameConstants.SoundVolumeKey, 1));
+            SoundSystem.Instance.MusicVolume.SetValueAndForceNotify(PlayerPrefs.GetFloat(GameConstants.MusicVolumeKey, GameConstants.MaxMusicVolume));
 
             MissionTrackerSystem.Instance.Setup();
             
@@ -175,7 +175,7 @@ namespace Menu
         
         private void ToggleMusic()
         {
-            SoundSystem.Instance.MusicVolume.SetValueAndForceNotify(SoundSystem.Instance.MusicVolume.Value > 0 ? 0 : .5f);
+            SoundSystem.Instance.MusicVolume.SetValueAndForceNotify(SoundSystem.Instance.MusicVolume.Value > 0 ? 0 : GameConstants.MaxMusicVolume);
         }
     }
 }

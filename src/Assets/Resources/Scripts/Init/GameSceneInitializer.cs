@@ -72,7 +72,7 @@ namespace Initialization {
 
             GuiCanvas.enabled = true;
             scoreManager.Canvas.enabled = true;
-            TutorialPanel.Setup(PlayerPrefs.GetInt("TutorialSeen"));
+            TutorialPanel.Setup(PlayerPrefs.GetInt(GameConstants.TutorialSeenKey));
 
             SoundSystem.Instance.PlayMusic(ClipIdentifier.GameMusic, 3);
         }

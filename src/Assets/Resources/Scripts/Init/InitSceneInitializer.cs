@@ -12,9 +12,9 @@ namespace Initialization {
         protected override void OnAwake() {
             base.OnAwake();
 
-            if (!PlayerPrefs.GetString("GameVersion").Equals("0.01A")) {
+            if (!PlayerPrefs.GetString(GameConstants.GameVersionKey).Equals(GameConstants.GameVersion)) {
                 PlayerPrefs.DeleteAll();
-                PlayerPrefs.SetString("GameVersion", "0.01A");
+                PlayerPrefs.SetString(GameConstants.GameVersionKey, GameConstants.GameVersion);
             }
             
             var soundSystem = Instantiate(SoundSystemPrefab);

@@ -69,7 +69,7 @@ namespace Game.Targets.SpawningSystem {
             Config = config;
 
             float spriteWidth = Config.TargetPrefab.SpriteRenderer.sprite.rect.size.x;
-            float screenWidthUnits = Screen.width * 0.2f;
+            float screenWidthUnits = Screen.width * GameConstants.TargetScale;
 
             _targetScale = new Vector3(screenWidthUnits / spriteWidth, screenWidthUnits / spriteWidth, 1);
             _targetScale.x = 0.75f;
