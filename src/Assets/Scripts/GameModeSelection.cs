@@ -32,9 +32,9 @@ namespace Menu
 
         private void Awake()
         {
-            for (var b = 0; b < Buttons.Count; b++)
+            for (var i = 0; i < Buttons.Count; i++)
             {
-                var index = b;
+                var index = i;
                 Buttons[index].SelectionButton.OnClickAsObservable().Subscribe(_ =>
                 {
                     ChosenConfig = Buttons[index].Config;

@@ -175,9 +175,9 @@ namespace Menu
 
             if (this._missionsCompleted.Count == 0) return;
             
-            for (var b = 0; b < this._missionsCompleted.Count; b++)
+            for (var i = 0; i < this._missionsCompleted.Count; i++)
             {
-                var mission = this._missionsCompleted[b];
+                var mission = this._missionsCompleted[i];
                 
                 var instance = Instantiate(this.MissionCompleteListEntryPrefab, this.MissionCompleteListContent);
                 instance.SetTitleText(mission.Description);
@@ -190,9 +190,9 @@ namespace Menu
             this._missionsCompletedSequence.AppendInterval(0.5f);
             this._missionsCompletedSequence.Append(this.MissionsCompleteText.DOFade(1, 1));
 
-            for (var x = 0; x < missionCompleteListEntries.Count; x++)
+            for (var i = 0; i < missionCompleteListEntries.Count; i++)
             {
-                this._missionsCompletedSequence.Append(missionCompleteListEntries[x].Fader.DOFade(1, 0.1f));
+                this._missionsCompletedSequence.Append(missionCompleteListEntries[i].Fader.DOFade(1, 0.1f));
             }
         }
     }

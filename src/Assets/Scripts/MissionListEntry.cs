@@ -13,11 +13,11 @@ public class MissionListEntry : MonoBehaviour
         this.TitleText.text = text;
     }
     
-    public void SetChecker(bool b)
+    public void SetChecker(bool isChecked)
     {
         if (this.Checker != null)
         {
-            this.Checker.enabled = b;
+            this.Checker.enabled = isChecked;
         }
     }
 }

@@ -55,9 +55,9 @@ namespace Menu
         {
             var missions = new List<MissionData>(this._missionTracker.GetMissions());
 
-            for (var b = 0; b < missions.Count; b++)
+            for (var i = 0; i < missions.Count; i++)
             {
-                var data = missions[b];
+                var data = missions[i];
 
                 if (data.RequiredMissionId > -1)
                 {

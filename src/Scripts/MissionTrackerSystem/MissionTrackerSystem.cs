@@ -74,9 +74,9 @@ namespace Game.MissionTrackerSystem {
 					MissionDataVariable trackedVariable = mission.TrackedVariables[variableIndex];
 					
 					if (!_trackedVariables.ContainsKey(trackedVariable.DataType)) {
-						List<int> tempTrackedVariableList = new List<int>();
-						tempTrackedVariableList.Add(missionIndex);
-						_trackedVariables.Add(trackedVariable.DataType, tempTrackedVariableList);
+						List<int> missionIndices = new List<int>();
+						missionIndices.Add(missionIndex);
+						_trackedVariables.Add(trackedVariable.DataType, missionIndices);
 					}
 					else {
 						_trackedVariables[trackedVariable.DataType].Add(missionIndex);
@@ -158,9 +158,9 @@ namespace Game.MissionTrackerSystem {
 						continue;
 					}
 					
-					MissionDataVariable temp = mission.TrackedVariables[variableIndex];
-					temp.CurrentValue += value;
-					mission.TrackedVariables[variableIndex] = temp;
+					MissionDataVariable trackedVariable = mission.TrackedVariables[variableIndex];
+					trackedVariable.CurrentValue += value;
+					mission.TrackedVariables[variableIndex] = trackedVariable;
 				}
 			}
 		}

@@ -25,8 +25,8 @@ namespace Game.MissionTrackerSystem.Requirements {
 
         public override void Evaluate() {
             base.Evaluate();
-            List<int> _completedMissions = new List<int>();
-            if (!_completedMissions.Contains(Config.CompletedMissionId) || IsMet) {
+            List<int> completedMissions = new List<int>();
+            if (!completedMissions.Contains(Config.CompletedMissionId) || IsMet) {
                 return;
             }
 

@@ -62,17 +62,17 @@ namespace Tutorial
                 SetLineScale(startScale);
             });
 
-            // Pulse tuitext
+            // Pulse the tutorial text
             PulseTitle();
         }
 
-        private Tween Fade(bool b)
+        private Tween Fade(bool fadeIn)
         {
             if (_faderTween != null)
                 _faderTween.Kill();
 
-            float start = b ? 0 : 1;
-            float end = b ? 1 : 0;
+            float start = fadeIn ? 0 : 1;
+            float end = fadeIn ? 1 : 0;
 
             Fader.alpha = start;
             

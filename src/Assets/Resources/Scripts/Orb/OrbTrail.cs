@@ -10,10 +10,10 @@ public class OrbTrail : MonoBehaviour {
         _initialTime = Trails[0].time;
     }
 
-    public void SetPause(bool b) {
-        var time = b ? Mathf.Infinity : _initialTime;
+    public void SetPause(bool paused) {
+        var time = paused ? Mathf.Infinity : _initialTime;
         for (var i = 0; i < Trails.Length; i++) {
-            Trails[i].emitting = !b;
+            Trails[i].emitting = !paused;
             Trails[i].time = time;
         }
     }
