@@ -55,8 +55,7 @@ namespace Game.ScoreSystem {
         private void AddScore(Vector2 position, int amount) {
             var totalPoints = Mathf.RoundToInt(amount * CurrentMultiplier);
             
-            var newScore = Mathf.Clamp(CurrentScore + totalPoints, 0, int.MaxValue - 1);
-            CurrentScore = newScore;
+            CurrentScore = Mathf.Clamp(CurrentScore + totalPoints, 0, int.MaxValue - 1);
             SetScoreText();
             if (CurrentScore > _highScore) {
                 SetNewHighScore(CurrentScore);

@@ -98,7 +98,7 @@ namespace Game {
             MusicPlayer.DOPitch(0, 1f).OnComplete(() => {
                 MusicPlayer.Pause();
                 MusicPlayer.pitch = 1f;
-            PlaySound(ClipIdentifier.GameOver);
+                PlaySound(ClipIdentifier.GameOver);
             });
         }
 

@@ -76,7 +76,6 @@ namespace Menu
 
             this.OnEvent<GameOverEvent>().Subscribe(evt =>
             {
-                this._missionsCompleted = new List<MissionData>();
                 this._missionsCompleted = MissionTrackerSystem.Instance.CheckCompletions();
                 this.FadeToBlack(evt);
             }).AddTo(this.Disposer);
@@ -133,7 +132,7 @@ namespace Menu
 
         private Tweener ShowScoreText()
         {
-            this.CurrentScore.text = 0.ToString();
+            this.CurrentScore.text = "0";
 
             var score = 0;
             var shakeAccum = 0;
