@@ -78,7 +78,7 @@ namespace Game.ScoreSystem {
 
         private void IncreaseMultiplier() {
             MultiplierIndex++;
-            MultiplierIndex = Mathf.Clamp(MultiplierIndex, 0, 4);
+            MultiplierIndex = Mathf.Clamp(MultiplierIndex, 0, MultiplierList.Count - 1);
             CurrentMultiplier = MultiplierList[MultiplierIndex];
         }
 
@@ -96,12 +96,12 @@ namespace Game.ScoreSystem {
                         _scoreDisplayShaker?.Kill(false);
                         _scoreDisplayShaker = DOTween.Sequence();
                         float time = 0.05f;
-                        _scoreDisplayShaker.Append(ScoreDisplay.rectTransform.DOLocalRotate(Vector3.forward * UnityEngine.Random.Range(-5f, 5f), time))
-                            .SetEase(Ease.InCirc);
+                        _scoreDisplayShaker.Append(ScoreDisplay.rectTransform.DOLocalRotate(Vector3.forward * UnityEngine.Random.Range(-5f, 5f), time)
+                            .SetEase(Ease.InCirc));
                         _scoreDisplayShaker.Insert(0, ScoreDisplay.rectTransform.DOScale(new Vector2(1.1f, 1.15f), time).SetEase(Ease.InCirc));
                         _scoreDisplayShaker.Append(
-                            ScoreDisplay.rectTransform.DOLocalRotate(Vector3.zero, time)
-                        ).SetEase(Ease.OutCirc);
+                            ScoreDisplay.rectTransform.DOLocalRotate(Vector3.zero, time).SetEase(Ease.OutCirc)
+                        );
                         _scoreDisplayShaker.Insert(time, ScoreDisplay.rectTransform.DOScale(Vector3.one, time).SetEase(Ease.OutCirc));
                     }
                     _scoreDisplayShakeAccum++;

@@ -36,12 +36,12 @@ public class ScoreNoticeSystem : ImprovedMono {
         _scoreNoticeShaker?.Kill(false);
         _scoreNoticeShaker = DOTween.Sequence();
         float time = 0.05f;
-        _scoreNoticeShaker.Append(ScoreText.rectTransform.DOLocalRotate(Vector3.forward * Random.Range(-5f, 5f), time))
-            .SetEase(Ease.InCirc);
+        _scoreNoticeShaker.Append(ScoreText.rectTransform.DOLocalRotate(Vector3.forward * Random.Range(-5f, 5f), time)
+            .SetEase(Ease.InCirc));
         _scoreNoticeShaker.Insert(0, ScoreText.rectTransform.DOScale(new Vector2(1.1f, 1.15f), time).SetEase(Ease.InCirc));
         _scoreNoticeShaker.Append(
-            ScoreText.rectTransform.DOLocalRotate(Vector3.zero, time)
-        ).SetEase(Ease.OutCirc);
+            ScoreText.rectTransform.DOLocalRotate(Vector3.zero, time).SetEase(Ease.OutCirc)
+        );
         _scoreNoticeShaker.Insert(time, ScoreText.rectTransform.DOScale(Vector3.one, time).SetEase(Ease.OutCirc));
         _scoreNoticeShaker.SetLoops(-1);
     }

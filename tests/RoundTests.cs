@@ -114,6 +114,10 @@ namespace Tests {
 
             game.Run("click Settings", "click SettingsMenu", "frames 2", "click Classic", "frames 8");
             Assert.Equal("HighScore: \"Highscore: 58\"", game.Line("HighScore"));
+
+            game.Run("click TutorialClose", "frames 40");
+            game.BreakTargets(6);
+            Assert.Equal("Score: \"171\"", game.Run("frames 10") + game.Line("Score"));
         }
 
         [Fact]

@@ -148,14 +148,14 @@ namespace Menu
                     var pulseDur = .05f;
             
                     this._scoreDisplayShaker
-                        .Append(this.CurrentScore.rectTransform.DOLocalRotate(Vector3.forward * Random.Range(-5f, 5f), pulseDur))
-                        .SetEase(Ease.InCirc);
+                        .Append(this.CurrentScore.rectTransform.DOLocalRotate(Vector3.forward * Random.Range(-5f, 5f), pulseDur)
+                        .SetEase(Ease.InCirc));
                     this._scoreDisplayShaker
                         .Insert(0, this.CurrentScore.rectTransform.DOScale(new Vector2(1.1f, 1.15f), pulseDur).SetEase(Ease.InCirc));
                         
                     this._scoreDisplayShaker
-                        .Append(this.CurrentScore.rectTransform.DOLocalRotate(Vector3.zero, pulseDur))
-                        .SetEase(Ease.OutCirc);
+                        .Append(this.CurrentScore.rectTransform.DOLocalRotate(Vector3.zero, pulseDur)
+                        .SetEase(Ease.OutCirc));
                     this._scoreDisplayShaker
                         .Insert(pulseDur, this.CurrentScore.rectTransform.DOScale(Vector3.one, pulseDur).SetEase(Ease.OutCirc));
                 }
