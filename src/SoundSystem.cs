@@ -48,12 +48,12 @@ namespace Game {
             MusicVolume = new ReactiveProperty<float>(PlayerPrefs.GetFloat(GameConstants.MusicVolumeKey, 1));
 
             SoundVolume.Subscribe(value => {
-                _shieldFader?.Kill(false);
+                _shieldFader?.Kill(true);
                 ShieldPlayer.volume = value;
             }).AddTo(Disposer);
 
             MusicVolume.Subscribe(value => {
-                _musicFader?.Kill(false);
+                _musicFader?.Kill(true);
                 MusicPlayer.volume = value;
             }).AddTo(Disposer);
 
@@ -118,6 +118,7 @@ namespace Game {
         }
 
         public void StartShield() {
+            _shieldFader?.Kill(false);
             ShieldPlayer.volume = SoundVolume.Value;
             ShieldPlayer.Play();
         }

@@ -59,6 +59,11 @@ namespace Tests {
             Assert.Equal("DrawBar1: image RGBA(0.00, 0.00, 0.00, 0.00)", game.Line("DrawBar1"));
             game.Run("frames 20");
             Assert.Null(game.Line("ShieldPlayer"));
+
+            game.Run("touch 300 600", "touch 500 600", "release", "touch 300 700", "frames 20");
+            Assert.StartsWith("ShieldPlayer: plays ShieldLoop volume 1.00", game.Line("ShieldPlayer"));
+            game.Run("release", "click Settings", "click SoundToggle", "click SoundToggle", "click SettingsClose", "frames 20");
+            Assert.Null(game.Line("ShieldPlayer"));
         }
 
         [Fact]

@@ -37,6 +37,10 @@ namespace Tests {
             SoundSystem.Instance.ResumeMusic();
             Assert.True(music.isPlaying);
             Assert.Equal(1, music.volume);
+
+            SoundSystem.Instance.PauseMusic(true, 1);
+            game.Run("frames 30", "click Settings", "click MusicToggle");
+            Assert.False(music.isPlaying);
         }
 
         [Fact]
